@@ -477,7 +477,7 @@ namespace serpent
 				strFile=myDE.Key.ToString();
 
 				//  загружаем bmp
-				Bitmap b=new Bitmap(strFile);
+				Bitmap b=new Bitmap(new MemoryStream(File.ReadAllBytes(strFile)));
 				Bitmap b1=new Bitmap(b.Width/this.iPixelPress,b.Height/(this.iPixelPress));
 
 				// изменяем оригинальную bitmap.
