@@ -19,6 +19,7 @@ namespace BitmapToRegion
 			bitmap.UnlockBits(data);
 
 			bool fOpaque=mode==TransparencyMode.ColorKeyOpaque;
+			int viKey=key.ToArgb();
 			Region region=new Region();
 			region.MakeEmpty();
 			for(int y=0;y<bitmap.Height;y++)
@@ -27,7 +28,7 @@ namespace BitmapToRegion
 				int x0=-1;
 				for(int x=0;x<=viWidth;x++)
 				{
-					bool fIn=x<viWidth && (pixels[y*viWidth+x]==key.ToArgb())==fOpaque;
+					bool fIn=x<viWidth && (pixels[y*viWidth+x]==viKey)==fOpaque;
 					if(fIn && x0<0)
 					{
 						x0=x;
