@@ -179,7 +179,7 @@ namespace serpent.Tests
 		}
 
 		[Fact]
-		public void Start_WithTwoFramesAndNoFramesFile_ShowsErrorAndCloses()
+		public void Start_WithTwoFramesAndNoOrUnreadableFramesFile_ShowsErrorAndCloses()
 		{
 			string[] files=Directory.GetFiles("SetFrame");
 			Array.Sort(files);
@@ -187,13 +187,20 @@ namespace serpent.Tests
 			{
 				File.Delete(files[j]);
 			}
-			string sTitle=null;
-			WhenShown<Form>(m => { sTitle=m.Text; m.Close(); });
-			Form1 f=this.Start();
-			Assert.Equal("Ошибка!",sTitle);
-			Assert.True(Until(() => f.IsDisposed,2000));
-			// Form1_Load включает timer1 и после Close; программа здесь уже завершилась бы
-			f.timer1.Enabled=false;
+			foreach(string sFrm in new string[]{null,"not a frames file"})
+			{
+				if(sFrm!=null)
+				{
+					File.WriteAllText("frames.frm",sFrm);
+				}
+				string sTitle=null;
+				WhenShown<Form>(m => { sTitle=m.Text; m.Close(); });
+				Form1 f=this.Start();
+				Assert.Equal("Ошибка!",sTitle);
+				Assert.True(Until(() => f.IsDisposed,2000));
+				// Form1_Load включает timer1 и после Close; программа здесь уже завершилась бы
+				f.timer1.Enabled=false;
+			}
 		}
 
 		[Fact]

@@ -350,9 +350,11 @@ namespace serpent
 					this.Close();
 					return ;
 				}
-				else
+				else if(!this.vLoadFrames())
 				{
-					this.vLoadFrames();
+					MessageBox.Show(" Не читается файл "+sCurDir+@"\frames.frm "+"в директории программы!!","Ошибка!",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					this.Close();
+					return ;
 				}
 			}
 
@@ -367,7 +369,7 @@ namespace serpent
 		}
 
 		//  Загружает кадры из frames.frm
-		private void vLoadFrames()
+		private bool vLoadFrames()
 		{
 
 			this.br=new ClassBR();
@@ -394,6 +396,10 @@ namespace serpent
 					bf = null;
 			}
 
+			if(br==null || br.b==null)
+			{
+				return false;
+			}
 			this.viNumImage=br.b.Length;
 
 
@@ -440,6 +446,7 @@ namespace serpent
 
 			}
 		br=null;
+		return true;
 		}
 
 		// Загружает кадры из каталога SetFrame
@@ -506,6 +513,7 @@ namespace serpent
 					this.Height=this.myFrame.GetbBitmap(j).Height;
 				}
 	
+				b.Dispose();
 				b=null;
 
 				// устанавливаем размер очередного кадра для ментовоза
