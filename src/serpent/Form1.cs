@@ -81,7 +81,7 @@ namespace serpent
 		//  Размер рабочего стола
 		private System.Drawing.Size screen;
 		//   Текущее number от 0 to 22 изображение движения ментовоза
-		private int viAktiveNumber;
+		private int viActiveNumber;
 		//   Текущее number от 24 to 33 когда проигрывается wav-файл
 		private int viActiveNumberWav;
 		//   Счетчик , который обеспечивает проигрывание 
@@ -361,11 +361,11 @@ namespace serpent
 
 
 
-			this.Region=this.myFrame.GetRegion(this.viAktiveNumber).Clone();
-			this.BackgroundImage=this.myFrame.GetbBitmap(this.viAktiveNumber);
+			this.Region=this.myFrame.GetRegion(this.viActiveNumber).Clone();
+			this.BackgroundImage=this.myFrame.GetbBitmap(this.viActiveNumber);
 			DesktopLocation=new Point(screen.Width-this.Width,screen.Height-this.Height);
 
-			this.viAktiveNumber=0;
+			this.viActiveNumber=0;
 		}
 
 		//  Загружает кадры из frames.frm
@@ -663,14 +663,14 @@ namespace serpent
 				return;
 			}
 
-			this.viAktiveNumber=this.viAktiveNumber+1;
-			if(this.viAktiveNumber>=24)
+			this.viActiveNumber=this.viActiveNumber+1;
+			if(this.viActiveNumber>=24)
 			{
-				this.viAktiveNumber=23;
+				this.viActiveNumber=23;
 				timer2.Enabled=false;
 			}
-			this.Region=this.myFrame.GetRegion(viAktiveNumber).Clone();
-			this.BackgroundImage=this.myFrame.GetbBitmap(viAktiveNumber);
+			this.Region=this.myFrame.GetRegion(viActiveNumber).Clone();
+			this.BackgroundImage=this.myFrame.GetbBitmap(viActiveNumber);
 		}
 
 		// Удерживает форму у нижней границы экрана
@@ -767,7 +767,7 @@ namespace serpent
 			{
 				this.timer4.Enabled=false;
 				this.timer1.Enabled=true;
-				this.viAktiveNumber=22;
+				this.viActiveNumber=22;
 
 			}
 		}
