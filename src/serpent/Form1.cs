@@ -567,27 +567,27 @@ namespace serpent
 		}
 
 		// Устанавливает переменные из констант и реестра
-		private int iRegistry(int viI,string sS,string sS1)
+		private int iRegistry(int viMode,string sKey,string sProgram)
 		{
 			RegistryKey r;
-			sS="Software\\"+sS+@"\"+sS1;
-			if(viI==0)
+			sKey="Software\\"+sKey+@"\"+sProgram;
+			if(viMode==0)
 			{
-				r=Registry.CurrentUser.OpenSubKey(sS);
+				r=Registry.CurrentUser.OpenSubKey(sKey);
 				if(r==null)
 				{
-					r=Registry.CurrentUser.CreateSubKey(sS);
+					r=Registry.CurrentUser.CreateSubKey(sKey);
 				}
 			}
 			else
 			{
-				r=Registry.CurrentUser.OpenSubKey(sS,true);
+				r=Registry.CurrentUser.OpenSubKey(sKey,true);
 			}
 
 			if(r!=null)
 			{
 
-				if(viI==0)
+				if(viMode==0)
 				{
 					string[] names=r.GetValueNames();
 					//  есть ли параметр в реестре
