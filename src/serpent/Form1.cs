@@ -281,7 +281,6 @@ namespace serpent
 			screen.Height=allMyScreens[0].WorkingArea.Height;
 
 			//получаем имя_EXE файла И директорию с файлом EXE
-			strFile=string.Empty;
 			try
 			{
 				strFile=Environment.CommandLine;
@@ -415,7 +414,7 @@ namespace serpent
 				for(int j=0;j<this.viNumImage;j++)	
 				{
 
-					b1=new Bitmap(br.b[j].Width/this.iPixelPress,br.b[j].Height/(this.iPixelPress));
+					b1=new Bitmap(br.b[j].Width/this.iPixelPress,br.b[j].Height/this.iPixelPress);
 	
 					// изменяем оригинальную bitmap.
 					// это нужно для того чтобы можно было 
@@ -485,7 +484,7 @@ namespace serpent
 
 				//  загружаем bmp
 				Bitmap b=new Bitmap(new MemoryStream(File.ReadAllBytes(strFile)));
-				Bitmap b1=new Bitmap(b.Width/this.iPixelPress,b.Height/(this.iPixelPress));
+				Bitmap b1=new Bitmap(b.Width/this.iPixelPress,b.Height/this.iPixelPress);
 
 				// изменяем оригинальную bitmap.
 				// это нужно для того чтобы можно было 
@@ -846,8 +845,6 @@ namespace serpent
 		{
 			this.vGetFrames();
 			this.viBeep=0;
-			this.Enabled=true;
-			this.Enabled=true;
 			this.Enabled=true;
 		}
 
