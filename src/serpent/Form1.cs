@@ -343,7 +343,7 @@ namespace serpent
 			if(!fYesLod)
 			{
 				this.menuItem4.Visible=false;
-				if(!File.Exists(sCurDir+@"\frames.frm"))
+				if(!File.Exists(sCurDir+@"\"+sFileNameFrames))
 				{
 					MessageBox.Show(" Отсутствует файл "+sCurDir+@"\frames.frm "+"в директории программы!!","Ошибка!",MessageBoxButtons.OK,MessageBoxIcon.Error);
 					this.Close();
@@ -816,7 +816,7 @@ namespace serpent
 
 			BinaryFormatter bf = null;
 
-			using (FileStream fs1 = File.Create(sCurDir+@"\frames.frm")) 
+			using (FileStream fs1 = File.Create(sCurDir+@"\"+sFileNameFrames)) 
 			{
 				try
 				{
