@@ -80,9 +80,9 @@ namespace serpent
 
 		//  Размер рабочего стола
 		private System.Drawing.Size screen;
-		//   Текущее number от 0 to 22 изображение движения ментовоза
+		//   Текущее, от 0 до 22, изображение движения ментовоза
 		private int viActiveNumber;
-		//   Текущее number от 24 to 33 когда проигрывается wav-файл
+		//   Текущее, от 24 до 33, изображение, когда проигрывается wav-файл
 		private int viActiveNumberWav;
 		//   Счетчик , который обеспечивает проигрывание 
 		//   WAV файла
@@ -419,7 +419,7 @@ namespace serpent
 					// изменяем оригинальную bitmap.
 					// это нужно для того чтобы можно было 
 					// ускорить область отображения ментовоза за время
-					// N milissecond
+					// N миллисекунд
 					for(int i=0;i<br.b[j].Width/this.iPixelPress;i++)	
 					{
 						for(int k=0;k<br.b[j].Height/this.iPixelPress;k++)	
@@ -489,7 +489,7 @@ namespace serpent
 				// изменяем оригинальную bitmap.
 				// это нужно для того чтобы можно было 
 				// ускорить область отображения ментовоза за время
-				// N milissecond
+				// N миллисекунд
 				for(int i=0;i<b.Width/this.iPixelPress;i++)	
 				{
 					for(int k=0;k<b.Height/this.iPixelPress;k++)	
@@ -526,7 +526,7 @@ namespace serpent
 			iRegistry(1,"draralin","serpent");
 		}
 
-		// Вызывается когда нажата кнопку device mouse 
+		// Вызывается, когда нажата кнопка мыши 
 		// Перемещение формы по дисплею с помощью мыши
 		private bool mousePressed;
 		private Point diff;
@@ -757,8 +757,8 @@ namespace serpent
 			this.viBeep=this.viBeep+1;
 		}
 
-		// Этот обработчик вызывается windows media player
-		// когда конец playinf wav закончен
+		// Этот обработчик вызывается Windows Media Player,
+		// когда проигрывание wav закончено
 		private void axWindowsMediaPlayer1_PlayStateChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
 		{
 			// Разрелаем мигание менсовоза
